@@ -222,6 +222,8 @@ public class CoinEventsManager
             {
                 purchaseIncreasingEventInfo = new IncBuyEventState[] 
                 {
+                    new IncBuyEventState(IncBuyEvents.None, null), // Dummy
+                    new IncBuyEventState(IncBuyEvents.Continue, new int[] { 50, 100, 200, 400 })  // Continue
                 };
             }
             return purchaseIncreasingEventInfo;

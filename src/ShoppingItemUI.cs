@@ -68,6 +68,7 @@ public class ShoppingItemUI : MonoBehaviour {
 	}
 
 	public void ButtonClicked(){
+		WelrinorSingleton<BillingManager>.Instance.Purchase(shoppingItem.sku);
 	}
 
 	void OnEnable(){

@@ -75,7 +75,8 @@ namespace Welrinor
 			
             long fileSize = 0;
             // Waits until two reads 0.1 seconds apart give the same size, so the file has finished
-            // writing. If it never appeared, ReadAllBytes throws here.
+            // writing. A file that never appeared is not read, so the time has run out below.
+            if (File.Exists(filePath))
             do
             {
                 fileSize = File.ReadAllBytes(filePath).LongLength;

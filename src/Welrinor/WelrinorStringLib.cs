@@ -148,15 +148,15 @@ namespace Welrinor
 		{
 			if(name.Length > maxLength)
 			{
+				name = name.Trim();
+			}
+			if(name.Length > maxLength)
+			{
 				// Takes maxLength+1 characters so that a space right at the limit still counts as
-				// a word break. Throws if the trimmed name is shorter than maxLength+1.
-				name = name.Trim().Substring(0, maxLength + 1);
-				if(name.Contains(" "))
-				{
-					// Cuts back to the last whole word; a single long word keeps all maxLength+1
-					// characters.
-					name = name.Substring(0, name.LastIndexOf(' '));
-				}
+				// a word break.
+				name = name.Substring(0, maxLength + 1);
+				// Cuts back to the last whole word; a single long word is cut at maxLength.
+				name = name.Contains(" ") ? name.Substring(0, name.LastIndexOf(' ')) : name.Substring(0, maxLength);
 			}
 			return name;
 		}

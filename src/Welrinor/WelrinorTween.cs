@@ -6,6 +6,8 @@ namespace Welrinor
 {
 	public class WelrinorTween : WelrinorSingleton<WelrinorTween>
 	{
+		private IEnumerator fade;
+
 		public void ButtonInteractable(Button button, float time = 1f)
 		{
 			if(button != null)
@@ -55,10 +57,10 @@ namespace Welrinor
 		{
 			if(cg != null)
 			{
-				// StopCoroutine by name does not stop coroutines that were started with an
-				// IEnumerator, so earlier fades keep running.
+				// The running fade is kept so that Stop can end it before the new one starts.
 				Stop();
-				StartCoroutine(CrossFadeAlphaCoroutine(cg, target, time));
+				fade = CrossFadeAlphaCoroutine(cg, target, time);
+				StartCoroutine(fade);
 			}
 		}
 
@@ -84,7 +86,10 @@ namespace Welrinor
 
 		public void Stop()
 		{
-			StopCoroutine("CrossFadeAlphaCoroutine");
+			if(fade != null)
+			{
+				StopCoroutine(fade);
+			}
 		}
 	}
 }
