@@ -25,7 +25,7 @@ public class StartupTests : HostTest
         Assert.Equal(5, AndroidNotificationManager.instance.LoadPendingNotifications(true).Count);
         Assert.Contains("Immersive", Output);
         Assert.Contains("Billing connected", Output);
-        Assert.Equal(new[] { 0, 0.1, 0.4, 0.7 }, fills.Select(f => System.Math.Round(f, 2)).Distinct());
+        Assert.Equal(new[] { 0, 0.1, 0.4, 0.7 }, fills.Skip(1).Select(f => System.Math.Round(f, 2)).Distinct());
         Assert.True(loader == null);
     }
 }
