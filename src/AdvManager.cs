@@ -34,8 +34,9 @@ public class AdvManager : WelrinorSingletonSafe<AdvManager> {
         if (SA_Singleton<UM_InAppPurchaseManager>.instance.IsProductPurchased(BillingManager.Ids.REMOVE_ADS)) {
             WelrinorLog.Info("Ads removed: no interstitial");
         } else if (ConfigDownloader.Config.Advertisements.CanShowInterstitial(ConfigDownloader.Config.Advertisements.INTERSTITIAL_THRESHOLD.GAMEOVER)) {
-            if (CBInited && WelrinorSingletonSafe<ChartboostState>.HasInstance && WelrinorSingletonSafe<ChartboostState>.Instance.IsInterstitialReady()) {
-                WelrinorSingletonSafe<ChartboostState>.Instance.ShowInterstitial();
+            ChartboostState chartboost = (ChartboostState)FindObjectOfType(typeof(ChartboostState));
+            if (CBInited && chartboost != null && chartboost.IsInterstitialReady()) {
+                chartboost.ShowInterstitial();
             } else if (WelrinorSingletonSafe<UnityAdsState>.HasInstance) {
                 WelrinorSingletonSafe<UnityAdsState>.Instance.ShowInterstitial();
             }

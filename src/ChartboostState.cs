@@ -1,16 +1,16 @@
 using ChartboostSDK;
-using Welrinor;
+using UnityEngine;
 
 /// <summary>
 /// The Chartboost counterpart of UnityAdsState: caches an interstitial at Start and pauses the game while it shows.
 /// </summary>
-public class ChartboostState : WelrinorSingletonSafe<ChartboostState> {
+public class ChartboostState : MonoBehaviour {
     private void Start() {
         Chartboost.didDismissInterstitial += HandleDismissInterstitial;
         Chartboost.cacheInterstitial(CBLocation.Default);
     }
 
-    protected override void AppIsQuiting() {
+    private void OnDestroy() {
         Chartboost.didDismissInterstitial -= HandleDismissInterstitial;
     }
 
