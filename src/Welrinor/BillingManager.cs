@@ -105,9 +105,13 @@ namespace Welrinor
             }
             
             WelrinorLog.Info(gameObject.name + " Awarding: " + product);
-            // Without a pending purchase this is logged as "RewardTransaction" at price 0, which
-            // keeps restores out of revenue.
-            GoogleAnalytics.Client.SendItemHit(pendingAward != null ? pendingAward.TransactionId : "RewardTransaction", product.Title, product.id, pendingAward!=null ? product.ActualPrice : 0f, 1, "Award", product.CurrencyCode);
+            // Without a pending purchase of this product this is logged as "RewardTransaction" at
+            // price 0, which keeps restores out of revenue; the pending purchase is reported once.
+            bool pending = pendingAward != null && pendingAward.product.id == product.id;
+            GoogleAnalytics.Client.SendItemHit(pending ? pendingAward.TransactionId : "RewardTransaction", product.Title, product.id, pending ? product.ActualPrice : 0f, 1, "Award", product.CurrencyCode);
+            if (pending) {
+                pendingAward = null;
+            }
             
         }
         
