@@ -19,6 +19,8 @@ public class HelpScreen : MonoBehaviour {
             pauseCanvas.gameObject.SetActive(true);
         }
 
+        // Update stops now, so it does not hide the canvas again before the destroy.
+        enabled = false;
         Destroy(gameObject);
     }
 

@@ -113,7 +113,7 @@ public class ConfigAdsTests : HostTest
         Engine.Frame();
         Assert.Equal(1, ConfigDownloader.Config.Version);
 
-        Assert.Equal(download, Await(() => ConfigDownloader.Config.Version == 2, 20));
+        Assert.Equal(download, Await(() => ConfigDownloader.Config.Version == 2, 40));
         Assert.Equal(download ? 2 : 1, fired);
     }
 

@@ -100,11 +100,15 @@ namespace UnityEngine
             return done();
         }
 
+        /// <summary>The app goes to the background (true) or comes back; the prefs are written when it goes.</summary>
         public static void Pause(bool paused) {
             foreach (MonoBehaviour mb in Live()) {
                 if (mb.awoken) {
                     Send(mb, "OnApplicationPause", paused);
                 }
+            }
+            if (paused) {
+                PlayerPrefs.Save();
             }
         }
 
