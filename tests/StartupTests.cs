@@ -28,4 +28,20 @@ public class StartupTests : HostTest
         Assert.Equal(new[] { 0, 0.1, 0.4, 0.7 }, fills.Skip(1).Select(f => System.Math.Round(f, 2)).Distinct());
         Assert.True(loader == null);
     }
+
+    [Fact]
+    public void NextStartAfterSignInConnectsSilentlyAndSendsNoDeviceInfo() {
+        Boot();
+        Engine.RunUntil(() => Application.loadedLevelName == "Home");
+        Assert.False(LoginManager.Instance.IsConnected);
+        LoginManager.Instance.Connect();
+        Engine.Quit();
+        Engine.Reset(Application.persistentDataPath);
+
+        Boot();
+        Engine.RunUntil(() => Application.loadedLevelName == "Home");
+        Assert.True(LoginManager.Instance.IsConnected);
+        Assert.Equal(2, LocalAnalytics.Instance.GetAppSessionCount());
+        Assert.DoesNotContain(GoogleAnalytics.Client.Hits, h => h.Contains("SystemInfo"));
+    }
 }
