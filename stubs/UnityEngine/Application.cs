@@ -103,7 +103,7 @@ namespace UnityEngine
                         foreach (string line in File.ReadAllLines(FilePath)) {
                             string[] p = line.Split('\t');
                             string value = Uri.UnescapeDataString(p[2]);
-                            values[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(value) : p[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+                            values[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(value) : (object)value;
                         }
                     }
                 }
@@ -118,25 +118,17 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 
         public static void SetInt(string key, int value) { Values[key] = value; }
-
-        public static void SetFloat(string key, float value) { Values[key] = value; }
 
         public static void SetString(string key, string value) { Values[key] = value; }
 
         public static bool HasKey(string key) { return key != null && Values.ContainsKey(key); }
 
-        public static void DeleteKey(string key) { Values.Remove(key); }
-
-        public static void DeleteAll() { Values.Clear(); }
-
         public static void Save() {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllLines(FilePath, Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" +
+            File.WriteAllLines(FilePath, Values.Select(p => (p.Value is int ? "i" : "s") + "\t" +
                 Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
         }
     }

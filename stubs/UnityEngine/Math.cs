@@ -98,8 +98,6 @@ namespace UnityEngine
             angle %= 360f;
             return angle < 0f ? angle + 360f : angle;
         }
-
-        public override string ToString() { return eulerAngles.ToString(); }
     }
 
     public struct Color
