@@ -73,9 +73,6 @@ public class UM_PurchaseResult {
     public UM_InAppProduct product;
     public string TransactionId;
 
-    public UM_PurchaseResult() {
-    }
-
     public UM_PurchaseResult(bool isSuccess, UM_InAppProduct product, string transactionId) {
         this.isSuccess = isSuccess;
         this.product = product;
@@ -90,9 +87,6 @@ public class UM_PurchaseResult {
 /// <summary>The answer of a billing connection (or of a restore).</summary>
 public class UM_BillingConnectionResult {
     public bool isSuccess;
-
-    public UM_BillingConnectionResult() {
-    }
 
     public UM_BillingConnectionResult(bool isSuccess) {
         this.isSuccess = isSuccess;
@@ -114,7 +108,6 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager> {
     private static int nextTransaction = 1;
 
     private List<UM_InAppProduct> products;
-    private bool connected;
 
     /// <summary>The store's settings data: the game's three non-consumable products.</summary>
     public List<UM_InAppProduct> InAppProducts {
@@ -130,7 +123,6 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager> {
     }
 
     public void Init() {
-        connected = true;
         Debug.Log("[Store] Billing connected (" + InAppProducts.Count + " products)");
         FireConnectFinished(new UM_BillingConnectionResult(true));
     }
@@ -147,13 +139,9 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager> {
         UM_InAppProduct product = FindProduct(id);
         if (product == null) {
             Debug.LogWarning("[Store] Purchase " + id + ": no such product in the store settings");
-            product = new UM_InAppProduct();
-            product.id = id;
+            product = new UM_InAppProduct { id = id };
             FirePurchaseFinished(new UM_PurchaseResult(false, product, null));
             return;
-        }
-        if (!connected) {
-            Debug.LogWarning("[Store] Purchase " + id + " while billing is not connected");
         }
         if (!paid) {
             Debug.Log("[Store] Purchase " + id + " (" + product.ActualPrice + " " + product.CurrencyCode + "): not paid, purchase failed");
@@ -173,7 +161,6 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager> {
         List<string> ids = new List<string>(owned);
         ids.Sort(StringComparer.Ordinal);
         Debug.Log("[Store] Restore purchases: owned [" + string.Join(", ", ids) + "]");
-        connected = true;
         FireConnectFinished(new UM_BillingConnectionResult(true));
     }
 
@@ -241,9 +228,6 @@ public class UM_GameServiceManager : SA_Singleton<UM_GameServiceManager> {
     }
 
     public void SubmitScore(string leaderboardId, long score) {
-        if (!connected) {
-            Debug.LogWarning("[GameServices] Score submitted while no player is signed in");
-        }
         long best;
         if (scores.TryGetValue(leaderboardId, out best) && best >= score) {
             Debug.Log("[GameServices] Score " + score + " on " + leaderboardId + " (best stays " + best + ")");
@@ -262,17 +246,11 @@ public class UM_GameServiceManager : SA_Singleton<UM_GameServiceManager> {
     }
 
     public void UnlockAchievement(string id) {
-        if (!connected) {
-            Debug.LogWarning("[GameServices] Achievement unlocked while no player is signed in");
-        }
         achievements[id] = 100f;
         Debug.Log("[GameServices] Achievement " + id + " unlocked");
     }
 
     public void IncrementAchievement(string id, float amount) {
-        if (!connected) {
-            Debug.LogWarning("[GameServices] Achievement incremented while no player is signed in");
-        }
         float progress = GetAchievementProgress(id) + amount;
         if (progress > 100f) {
             progress = 100f;
@@ -313,18 +291,11 @@ public class LocalNotificationTemplate {
     public string message;
     public int seconds;
 
-    public LocalNotificationTemplate() {
-    }
-
     public LocalNotificationTemplate(int id, string title, string message, int seconds) {
         this.id = id;
         this.title = title;
         this.message = message;
         this.seconds = seconds;
-    }
-
-    public override string ToString() {
-        return "[Notification " + id + " in " + seconds + "s: " + title + " - " + message + "]";
     }
 }
 

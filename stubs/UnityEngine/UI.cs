@@ -9,10 +9,9 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        /// <summary>The alpha that CrossFadeAlpha gives the canvas renderer.</summary>
-        public float canvasAlpha = 1f;
 
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasAlpha = alpha; }
+        /// <summary>The renderer's fade: nothing is rendered here.</summary>
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
     }
 
     public class Image : Graphic
