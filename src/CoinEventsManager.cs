@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Welrinor;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -157,8 +158,11 @@ public class CoinEventsManager
             this.numCoins = numCoins;
             this.key = key;
             // With no saved time the next time is UtcNow, so a new player can claim the start
-            // bonus right away. The string is saved and parsed with the current culture.
-            this.nextTime = DateTime.Parse(PlayerPrefs.GetString(key, DateTime.UtcNow.ToString()));
+            // bonus right away. The time is saved in the round-trip form, which reads the same in
+            // every language and region; a time saved earlier in the current culture's form still reads.
+            string savedTime = PlayerPrefs.GetString(key, DateTime.UtcNow.ToString("o"));
+            if (!DateTime.TryParseExact(savedTime, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out this.nextTime))
+                this.nextTime = DateTime.Parse(savedTime);
             this.refreshDelayInHours = refreshDelayInHours;
             this.needFbLogin = needFbLogin;
         }
@@ -292,7 +296,7 @@ public class CoinEventsManager
         // The dummy entry has a null key, so its reset is kept in memory only.
         if (bonusEventInfo[index].key != null)
         {
-        	PlayerPrefs.SetString(bonusEventInfo[index].key, bonusEventInfo[index].nextTime.ToString());
+        	PlayerPrefs.SetString(bonusEventInfo[index].key, bonusEventInfo[index].nextTime.ToString("o"));
         }
     }
 }

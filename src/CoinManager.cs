@@ -100,12 +100,12 @@ public class CoinManager : BaseCoinManager
     }
 
     /// <summary>
-    /// Destroying any manager marks the application as quitting, so Instance returns null from then
-    /// on.
+    /// Destroying the live manager marks the application as quitting, so Instance returns null from
+    /// then on; a destroyed duplicate leaves it in place.
     /// </summary>
     public void OnDestroy()
     {
-        if (!applicationIsQuitting)
+        if (_instance == this && !applicationIsQuitting)
         {
             AppIsQuiting();
             applicationIsQuitting = true;

@@ -41,6 +41,7 @@ public class UseIncBuyCoins : WelrinorEventsBehaviour {
 
 	void OnEnable(){
 		// Initial text
+		uiText = gameObject.GetComponent<Text>();
 		if(uiText != null){
 			// Text is set only on enable, so a new price shows after the object is re-enabled.
 			uiText.text = WelrinorStringLib.getNumberString(CoinEventsManager.IncBuyEventInfo[(int)incBuyEventValue].getCoins(counter), true);

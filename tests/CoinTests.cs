@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -66,6 +67,9 @@ public class CoinTests : HostTest
         Assert.Equal(1000, Coins.GetCoins());
         Coins.Add(250);
         Assert.True(Coins.Subtract(50));
+        Add<CoinManager>();
+        Engine.Frame();
+        Assert.Equal(1200, Coins.GetCoins());
 
         Engine.Quit();
         Engine.Reset(path);
@@ -102,6 +106,9 @@ public class CoinTests : HostTest
 
     [Fact]
     public void StartBonusIsPaidOnceThenWaits() {
+        string path = Application.persistentDataPath;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         int added = 0;
         Coins.BonusEventAdded += e => added++;
         int bonus = CoinEventsManager.BonusEventInfo[(int)Bonus.StartBonus].numCoins;
@@ -113,8 +120,14 @@ public class CoinTests : HostTest
         Assert.Equal(1000 + bonus, Coins.GetCoins());
         Assert.Equal(1, added);
         Assert.False(CoinEventsManager.CheckVisibility(Bonus.StartBonus));
-        DateTime next = DateTime.Parse(PlayerPrefs.GetString(CoinEventsManager.PlayerPrefsKeys.START_BONUS_TIME_KEY));
+        DateTime next = CoinEventsManager.GetNextFireTime(Bonus.StartBonus);
         Assert.InRange((next - DateTime.UtcNow).TotalSeconds, 30, 37);
+
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        Engine.Quit();
+        Engine.Reset(path);
+        Assert.Equal(next, CoinEventsManager.GetNextFireTime(Bonus.StartBonus));
+        CultureInfo.CurrentCulture = culture;
     }
 
     [Fact]
@@ -299,13 +312,10 @@ public class CoinTests : HostTest
 
     [Fact]
     public void IncBuyPriceShowsCurrentThenNextStep() {
-        var price = Add<UseIncBuyCoins>("Price");
-        price.incBuyEventValue = CoinEventsManager.IncBuyEvents.Continue;
-        Engine.Frame();
-        price.gameObject.SetActive(false);
-        price.gameObject.SetActive(true);
+        var price = Scene<UseIncBuyCoins>(p => p.incBuyEventValue = CoinEventsManager.IncBuyEvents.Continue);
         Text text = price.GetComponent<Text>();
         Assert.Equal("50", text.text);
+        Engine.Frame();
 
         Assert.True(Coins.SubtractIncBuyEvent(CoinEventsManager.IncBuyEvents.Continue, 0));
         price.gameObject.SetActive(false);

@@ -212,10 +212,12 @@ public class LibraryTests : HostTest
         Engine.RunSeconds(1.2f);
         Assert.Empty(Kids(p1, p2));
         s.Spawn();
+        Engine.RunSeconds(0.5f);
         Assert.Equal(first, Kids(p1, p2));
         s.enabled = false;
         Assert.Empty(Kids(p1, p2));
         s.enabled = true;
+        Engine.RunSeconds(0.7f);
         Assert.Equal(first, Kids(p1, p2));
         GameObject.Destroy(first[0].gameObject);
         Engine.Frame();

@@ -34,6 +34,7 @@ namespace Welrinor {
 		}
 		void OnDisable(){
 			StopAllCoroutines ();
+			CancelInvoke ();
 		}
 		/// <summary>
 		/// Based on the KillType, either Destroy the gameobject or Re-use it later with Deactivation

@@ -83,7 +83,8 @@ namespace Welrinor {
 				int shortestFont = MAX_FONT_SIZE;
 				Debug.LogWarning ("shortestFont-start:"+shortestFont);
 				foreach (Text t in temp) {
-					Debug.Log ("size= "+t.cachedTextGenerator.fontSizeUsedForBestFit);
+					if (t != null)
+						Debug.Log ("size= "+t.cachedTextGenerator.fontSizeUsedForBestFit);
 					// A size of 0 means no best-fit size has been computed yet, so that text
 					// doesn't lower the result.
 					if (t != null && t.cachedTextGenerator != null && t.cachedTextGenerator.fontSizeUsedForBestFit > 0 && t.cachedTextGenerator.fontSizeUsedForBestFit < shortestFont) // added > 0 check

@@ -59,12 +59,12 @@ namespace Welrinor
 		}		
 
 		/// <summary>
-		/// Destruction is treated like quitting, so AppIsQuiting also runs when the instance is
-		/// destroyed for any other reason.
+		/// Destruction of the instance is treated like quitting, so AppIsQuiting also runs when it is
+		/// destroyed for any other reason; a destroyed duplicate leaves it in place.
 		/// </summary>
 		public void OnDestroy() 
 		{
-			if(!applicationIsQuitting)
+			if(_instance == this && !applicationIsQuitting)
 			{
 				applicationIsQuitting = true;
 				AppIsQuiting();

@@ -41,6 +41,7 @@ namespace UnityEngine
             public float until;
             public int yieldedAt;
             public bool done;
+            public bool invoke;
         }
 
         public static void Frame() {
@@ -225,7 +226,7 @@ namespace UnityEngine
                     Wake(mb);
                 } else if (mb.awoken && mb.enabled) {
                     if (!active) {
-                        StopCoroutines(mb, r => true);
+                        StopCoroutines(mb, r => !r.invoke);
                     }
                     Send(mb, active ? "OnEnable" : "OnDisable");
                 }
@@ -237,8 +238,8 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator it, string name) {
-            var r = new Routine { owner = owner, it = it, name = name };
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator it, string name, bool invoke = false) {
+            var r = new Routine { owner = owner, it = it, name = name, invoke = invoke };
             routines.Add(r);
             Step(r);
             return new Coroutine(r);
@@ -272,7 +273,7 @@ namespace UnityEngine
                 if (r.owner == null) {
                     routines.Remove(r);
                 }
-                if (r.done || r.owner == null || !r.owner.gameObject.activeInHierarchy) {
+                if (r.done || r.owner == null || !(r.invoke || r.owner.gameObject.activeInHierarchy)) {
                     continue;
                 }
                 bool ready;

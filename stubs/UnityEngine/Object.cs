@@ -214,9 +214,12 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, r => r.it == routine); }
 
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, r => true); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, r => !r.invoke); }
 
-        public void Invoke(string methodName, float time) { StartCoroutine(Invoked(methodName, time)); }
+        // An invoke is no coroutine: it outlives StopAllCoroutines and deactivation, and ends on CancelInvoke or destroy.
+        public void Invoke(string methodName, float time) { Engine.StartCoroutine(this, Invoked(methodName, time), null, true); }
+
+        public void CancelInvoke() { Engine.StopCoroutines(this, r => r.invoke); }
 
         IEnumerator Invoked(string methodName, float time) {
             yield return new WaitForSeconds(time);
