@@ -188,7 +188,7 @@ public class CoinEventsManager
         {
             // Backdates the timer by one second more than the full delay so the bonus is already
             // available after a long enough absence.
-            if (state.addAfterSeconds != null && state.addAfterSeconds != null && state.addAfterSeconds.Value < secondsTillLastSession)
+            if (state.addAfterSeconds != null && state.addAfterSeconds.Value < secondsTillLastSession)
                 state.ResetTime(currentTime - state.totalPlayTimeSec - 1);
         }
     }

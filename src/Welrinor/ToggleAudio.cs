@@ -25,7 +25,6 @@ namespace Welrinor {
 				// Start playback if not already playing
 				if(value && !audio.isPlaying) {
 					audio.Play ();
-					audio.Play ();
 				}
 			}
 		}
