@@ -252,7 +252,7 @@ public class CoinEventsManager
         // from PlayerPrefs.
         bonusEventInfo = new BonusEventState[]
         {
-            new BonusEventState(BonusEvents.None, (ObscuredInt)0, null, 0),  // Dummy
+            new BonusEventState(BonusEvents.None, 0, null, 0),  // Dummy
             new BonusEventState(BonusEvents.StartBonus, Coins.DAILY_BONUS_COINS(), PlayerPrefsKeys.START_BONUS_TIME_KEY, RefreshTime.START_BONUS_REFRESH_HOURS)
         };
     }

@@ -82,7 +82,7 @@ public class UpdateCoinsUI : MonoBehaviour
         if (uiText != null)
         {
             // Counts the text from the old value to the new one over one second.
-            LeanTween.value(uiText.gameObject, ((float val) => { uiText.text = WelrinorStringLib.getNumberString((long)val, true); }), (float)currentCoins, (float)value, SCORE_ANIM_TIME).setEase(LeanTweenType.linear);
+            LeanTween.value(uiText.gameObject, ((float val) => { uiText.text = WelrinorStringLib.getNumberString((long)val, true); }), currentCoins, value, SCORE_ANIM_TIME).setEase(LeanTweenType.linear);
             currentCoins=value;
 
             //Worry Not: This will be overwriten by the LeanTween update! (just incase the tweening is turned off above)

@@ -22,7 +22,7 @@ public class UseIncBuyCoins : WelrinorEventsBehaviour {
 		base.AddEvents ();
 		if(CoinManager.HasInstance )
 		{
-			CoinManager.Instance.IncBuyEventSubtracted += new System.Action<CoinEventsManager.IncBuyEvents, int>(HandleIncBuyEventSubtracted);
+			CoinManager.Instance.IncBuyEventSubtracted += HandleIncBuyEventSubtracted;
 		}
 		else
 		{

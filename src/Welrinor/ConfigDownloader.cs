@@ -75,13 +75,13 @@ namespace Welrinor{
 
 			WelrinorLog.Info("version = " + v);
 			Config.Version = v;
-			if (!string.IsNullOrEmpty((string)appConfig[ConfigKeys.Link])) {
-				Config.GameLink = (string)appConfig[ConfigKeys.Link];
+			if (!string.IsNullOrEmpty(appConfig[ConfigKeys.Link])) {
+				Config.GameLink = appConfig[ConfigKeys.Link];
 			}
-			if (!string.IsNullOrEmpty((string)appConfig[ConfigKeys.RecordingAndroid])) {
+			if (!string.IsNullOrEmpty(appConfig[ConfigKeys.RecordingAndroid])) {
 				Config.RecordingAndroid = appConfig[ConfigKeys.RecordingAndroid].AsBool;
 			}
-			if (!string.IsNullOrEmpty((string)appConfig[ConfigKeys.RecordingIos])) {
+			if (!string.IsNullOrEmpty(appConfig[ConfigKeys.RecordingIos])) {
 				Config.RecordingIos = appConfig[ConfigKeys.RecordingIos].AsBool;
 			}
 

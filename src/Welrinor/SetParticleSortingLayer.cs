@@ -22,14 +22,12 @@ namespace Welrinor{
 			if (setAllChildRenderer) {
 				// GetComponentsInChildren includes this object, so this pass also covers its own
 				// renderers.
-				Renderer[] temp = GetComponentsInChildren<Renderer> ();
-				foreach (Renderer r in temp) {
+				foreach (Renderer r in GetComponentsInChildren<Renderer> ()) {
 					r.sortingLayerName = sortingLayerName;
 				}
 			}
 			if(setAllChildPs){
-				ParticleSystem[] temp = GetComponentsInChildren<ParticleSystem>();
-				foreach(ParticleSystem p in temp){
+				foreach(ParticleSystem p in GetComponentsInChildren<ParticleSystem>()){
 					p.renderer.sortingLayerName = sortingLayerName;
 				}
 			}

@@ -8,10 +8,9 @@ namespace Welrinor
 	{
 		public static float AddPercent(int percent, float value)
 		{
-			float result = 0f;
 			// Scales the magnitude, then restores the sign, so a positive percent always moves
 			// away from zero. Example: 20 percent of -5 gives -6, not -4.
-			result = (1 + (percent / 100f)) * Mathf.Abs (value);
+			float result = (1 + (percent / 100f)) * Mathf.Abs (value);
 			if (value < 0) {
 				result = -result;
 			}

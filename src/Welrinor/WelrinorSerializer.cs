@@ -30,8 +30,7 @@ namespace Welrinor
 				ms.Write(objBytes,0,objBytes.Length);
 				ms.Seek(0,SeekOrigin.Begin);
 				BinaryFormatter bf = new BinaryFormatter();
-				T obj = (T)bf.Deserialize(ms);
-				return obj;
+				return (T)bf.Deserialize(ms);
 			}
 		}
 

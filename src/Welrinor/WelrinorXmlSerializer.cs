@@ -31,13 +31,11 @@ namespace Welrinor
 		{
 			WelrinorLog.Dbg("Xml De Serializing object of " + typeof(T).ToString());
 			XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
-			 T obj;
 			using (TextReader reader = new StringReader(objString))
 			using (XmlReader xmlReader = XmlReader.Create(reader, new XmlReaderSettings() { XmlResolver = null }))
 			{
-				obj = (T)xmlSerializer.Deserialize(xmlReader);
+				return (T)xmlSerializer.Deserialize(xmlReader);
 			}
-			return obj;
 		}
 	}
 }
