@@ -57,24 +57,24 @@ namespace Welrinor{
 				WelrinorLog.Dbg("Decrypted Text: " + text);
 			}
 			WelrinorLog.Dbg("Downloaded Text = " + text);
-			JSONNode c = JSON.Parse(text);
-			if (c == null){
+			JSONNode root = JSON.Parse(text);
+			if (root == null){
 				return;
 			}
-			JSONNode appConfig = c[ConfigKeys.ROOT];
+			JSONNode appConfig = root[ConfigKeys.ROOT];
 			if(appConfig == null)
 				return;
 
-			int v = appConfig[ConfigKeys.Version].AsInt;
-			if (v != 0) { 
-				if(v.Equals(Config.Version)){ 
+			int version = appConfig[ConfigKeys.Version].AsInt;
+			if (version != 0) { 
+				if(version.Equals(Config.Version)){ 
 					WelrinorLog.Info ("Not firing as this config is already loaded."); 
 					return; 
 				}
 			}
 
-			WelrinorLog.Info("version = " + v);
-			Config.Version = v;
+			WelrinorLog.Info("version = " + version);
+			Config.Version = version;
 			if (!string.IsNullOrEmpty(appConfig[ConfigKeys.Link])) {
 				Config.GameLink = appConfig[ConfigKeys.Link];
 			}
@@ -92,8 +92,8 @@ namespace Welrinor{
 		}
 
 		private void SetAdvertisement(JSONNode config){
-			JSONNode a = config[ConfigKeys.Advertisement.ROOT];
-			if (a == null)
+			JSONNode advertisement = config[ConfigKeys.Advertisement.ROOT];
+			if (advertisement == null)
 				return;
 
 			string platform = "dummy";
@@ -102,9 +102,9 @@ namespace Welrinor{
 #elif !UNITY_EDITOR && UNITY_IPHONE 
 			platform = ConfigKeys.Advertisement.IOS;
 #endif
-			Config.Advertisements.KillCB = a[ConfigKeys.Advertisement.CHARTBOOST][platform].AsBool;
+			Config.Advertisements.KillCB = advertisement[ConfigKeys.Advertisement.CHARTBOOST][platform].AsBool;
 
-			JSONNode inters = a[ConfigKeys.Advertisement.INTERSTITIAL][platform];
+			JSONNode inters = advertisement[ConfigKeys.Advertisement.INTERSTITIAL][platform];
 			if(inters != null){
 				SetThreshold(inters[ConfigKeys.Advertisement.HOME], 
 				             Config.Advertisements.INTERSTITIAL_THRESHOLD.HOME);
@@ -118,15 +118,15 @@ namespace Welrinor{
 				return;
 			string[] values = stringValue.Split(",".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 			if(values.Length == 3){
-				int tempI = 0;
-				if(int.TryParse(values[0], out tempI)){
-					result.minSession = tempI;
+				int number = 0;
+				if(int.TryParse(values[0], out number)){
+					result.minSession = number;
 				}
-				if(int.TryParse(values[1], out tempI)){
-					result.minLevelPlayed = tempI;
+				if(int.TryParse(values[1], out number)){
+					result.minLevelPlayed = number;
 				}
-				if(int.TryParse(values[2], out tempI)){
-					result.percentProbability = tempI;
+				if(int.TryParse(values[2], out number)){
+					result.percentProbability = number;
 				}
 			}
 		}

@@ -25,16 +25,16 @@ namespace Welrinor {
 		/// Deregisters from a TextGroup
 		/// </summary>
 		/// <param name="groupName">Group name.</param>
-		/// <param name="obj">Object.</param>
-		public void DeRegister(string groupName, Text obj){
-			if (obj == null || string.IsNullOrEmpty (groupName)) {
-				WelrinorLog.Error ("DeRegister: Invalid groupname or obj: " + groupName + obj);
+		/// <param name="text">Text.</param>
+		public void DeRegister(string groupName, Text text){
+			if (text == null || string.IsNullOrEmpty (groupName)) {
+				WelrinorLog.Error ("DeRegister: Invalid groupname or obj: " + groupName + text);
 				return;
 			}
 			if (dict.ContainsKey (groupName)) {
 				// Best fit is restored so the removed text sizes itself again outside the group.
-				obj.resizeTextForBestFit = true;
-				dict [groupName].Remove (obj);
+				text.resizeTextForBestFit = true;
+				dict [groupName].Remove (text);
 				Debug.LogWarning ("DeRegister");
 				QueueRefresh();
 				
@@ -45,19 +45,19 @@ namespace Welrinor {
 		/// Registers the text object to a text group
 		/// </summary>
 		/// <param name="groupName">Group name.</param>
-		/// <param name="obj">Object.</param>
-		public void Register(string groupName, Text obj){
-			if (obj == null || string.IsNullOrEmpty (groupName)) {
-				WelrinorLog.Error ("Register: Invalid groupname or obj: " + groupName + obj);
+		/// <param name="text">Text.</param>
+		public void Register(string groupName, Text text){
+			if (text == null || string.IsNullOrEmpty (groupName)) {
+				WelrinorLog.Error ("Register: Invalid groupname or obj: " + groupName + text);
 				return;
 			}
 			
 			if (dict.ContainsKey (groupName)) {
 				// A text already in the group is not added twice.
-				if(!dict[groupName].Contains(obj))
-					dict[groupName].Add(obj);
+				if(!dict[groupName].Contains(text))
+					dict[groupName].Add(text);
 			}else{
-				dict.Add(groupName, new List<Text>{obj});
+				dict.Add(groupName, new List<Text>{text});
 			}
 		}
 		
@@ -73,16 +73,16 @@ namespace Welrinor {
 		/// </summary>
 		private void Refresh(){
 			foreach (KeyValuePair<string, List<Text>> kp in dict) {
-				List<Text> temp = kp.Value;
+				List<Text> texts = kp.Value;
 				// Empty groups are skipped; other groups are still processed.
-				if(temp==null || temp.Count==0) // Continue with other groups coz this one is empty
+				if(texts==null || texts.Count==0) // Continue with other groups coz this one is empty
 					continue;
 				
 				Debug.LogWarning("Refreshing: "+kp.Key);
 				// Every text gets the smallest best-fit size in the group: 24, 18 and 30 give 18.
 				int shortestFont = MAX_FONT_SIZE;
 				Debug.LogWarning ("shortestFont-start:"+shortestFont);
-				foreach (Text t in temp) {
+				foreach (Text t in texts) {
 					if (t != null)
 						Debug.Log ("size= "+t.cachedTextGenerator.fontSizeUsedForBestFit);
 					// A size of 0 means no best-fit size has been computed yet, so that text
@@ -96,7 +96,7 @@ namespace Welrinor {
 				
 				// Sets the minimum font size, provided it is greater th 0 and smaller than the max font
 				if (shortestFont > 0 && shortestFont < MAX_FONT_SIZE) {
-					foreach (Text t in temp) {
+					foreach (Text t in texts) {
 						if (t != null) {
 							// Best fit is turned off so the fixed fontSize takes effect. It stays
 							// off until the text's TextGroup sees a size change.
