@@ -215,7 +215,7 @@ public class GameOverUI : MonoBehaviour {
 
         if (refTexture != null) {
             WelrinorSingletonSafe<WelrinorToast>.Instance.ShowWelrinor("Message copied, paste in facebook textbox");
-            UM_ShareUtility.ShareMedia("Piggy Bank - Crossy Piggy Game", message, refTexture);
+            UM_ShareUtility.ShareMedia(Communicator.GAME_NAME, message, refTexture);
         }
     }
 

@@ -128,11 +128,11 @@ public class GameServiceManager : WelrinorSingleton<GameServiceManager> {
     }
 
     /// <summary>
-    /// Every achievement report is gated on this: it needs a connection and a progress value that
-    /// differs from the constant compared here.
+    /// Every achievement report is gated on this: it needs a connection and an achievement that is
+    /// not yet complete (progress 100).
     /// </summary>
     private bool Check(string id) {
-        return WelrinorSingleton<LoginManager>.Instance.IsConnected && SA_Singleton<UM_GameServiceManager>.instance.GetAchievementProgress(id) != SURVIVAL_TIME; 
+        return WelrinorSingleton<LoginManager>.Instance.IsConnected && SA_Singleton<UM_GameServiceManager>.instance.GetAchievementProgress(id) != 100f; 
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ public class ScoreManager : WelrinorSingleton<ScoreManager> {
     /// </summary>
     public void GameServiceDataLoaded() {
         UM_GameServiceManager.OnPlayerConnected -= GameServiceDataLoaded;
-        var score = SA_Singleton<UM_GameServiceManager>.instance.GetCurrentPlayerScore(ScoreManager.HIGH_SCORE_PP);
+        var score = SA_Singleton<UM_GameServiceManager>.instance.GetCurrentPlayerScore(GameServiceManager.SCORE_LEADERBOARD_ID);
         var jumps = SA_Singleton<UM_GameServiceManager>.instance.GetCurrentPlayerScore(GameServiceManager.JUMPER_LEADERBOARD_ID);
         var coins = WelrinorSingleton<GameServiceManager>.Instance.GetCurrency(GameServiceManager.RICHEST_LEADERBOARD_ID);
         WelrinorLog.Warn(string.Format("Cloud High Score: {0}, Jumps:{1}, Coins:{2}", score, jumps, coins));
