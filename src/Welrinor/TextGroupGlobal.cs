@@ -87,7 +87,7 @@ namespace Welrinor {
 						Debug.Log ("size= "+t.cachedTextGenerator.fontSizeUsedForBestFit);
 					// A size of 0 means no best-fit size has been computed yet, so that text
 					// doesn't lower the result.
-					if (t != null && t.cachedTextGenerator != null && t.cachedTextGenerator.fontSizeUsedForBestFit > 0 && t.cachedTextGenerator.fontSizeUsedForBestFit < shortestFont) // added > 0 check
+					if (t != null && t.cachedTextGenerator != null && t.cachedTextGenerator.fontSizeUsedForBestFit > 0 && t.cachedTextGenerator.fontSizeUsedForBestFit < shortestFont)
 					{
 						shortestFont = t.cachedTextGenerator.fontSizeUsedForBestFit;
 					}

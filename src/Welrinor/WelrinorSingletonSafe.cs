@@ -5,7 +5,7 @@ namespace Welrinor
 {
 	/// <summary>
 	/// 1. Access the class by WelrinorSingleton.Instance.XXX using WelrinorSingletonSafe.Instance
-	/// 2. It wont have economy to create the singleton. Make sure singleton is already there from the Awake
+	/// 2. It wont create the singleton. Make sure singleton is already there from the Awake
 	/// 3. It wont get destroyed once, if you ever use singleton in your ondestroy of other classes, because it will destroy itself once everything Implements OnDestroy
 	/// </summary>
 	/// <typeparam name="T"></typeparam>
